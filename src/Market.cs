@@ -1,0 +1,4 @@
+/// <summary>
+/// Market.
+/// </summary>
+public enum Market {None, Amazon, GooglePlay, AppStore}
