@@ -184,7 +184,7 @@ public class ColumnController : MonoBehaviour
 	{
 		// Only moving pieces above world y 1 are candidates; sorting by y ascending makes the
 		// lowest of them first.
-		var lotsTrash = transform.GetComponentsInChildren<TrashItem> ().Where(p => p.CurrentState == ItemState.Moving && p.transform.position.y > 1f).ToList();
+		var lotsTrash = transform.GetComponentsInChildren<TrashItem> ().Where(p => p.CurrentState == ItemState.Idle && p.transform.position.y > 1f).ToList();
 		if (lotsTrash.Count > 0) {
 			lotsTrash.Sort((a1, b1) => a1.transform.position.y.CompareTo(b1.transform.position.y));
 			if (GameSettings.Instance.IsPlayLearnToPlay) {

@@ -76,15 +76,9 @@ public enum TimerType
 /// </summary>
 public enum TutorialPopups
 {
-	LearPlay,
+	LearnToPlay,
 	ToxicItem,
 	HeapItem,
 	BinFull,
 	SlideGrab
-}
-
-public enum TypeOfPlaying
-{
-	Always,
-	Delay
 }

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Credits screen: builds the developer list, then can scroll it upward on its own until the end,
-/// pausing while the user drags.
+/// Credits screen: builds the developer list, then scrolls it upward on its own (from startWait after
+/// it is shown) until the end, pausing while the user drags.
 /// </summary>
 public class InfoView : BaseView
 {
@@ -70,6 +70,7 @@ public class InfoView : BaseView
 
         scrollView.onDragStarted += onDragStarted;
         scrollView.onDragFinished += onDragFinished;
+        Invoke("IM_startMove", startWait);
     }
 
     void OnDisable()
@@ -78,10 +79,10 @@ public class InfoView : BaseView
 
         scrollView.onDragStarted -= onDragStarted;
         scrollView.onDragFinished -= onDragFinished;
-        // Drops a pending drag reset so a reopened screen does not get a stale one.
+        // Drops a pending drag reset or scroll start so a reopened screen does not get a stale one.
         CancelInvoke();
 
-        StopCoroutine(StartMove());
+        StopAllCoroutines();
         isDrag = false;
     }
 
