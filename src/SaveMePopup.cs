@@ -13,7 +13,7 @@ public class SaveMePopup : ConfirmPopup
 
 	void Start()
 	{
-		title = "lblSaveMe";
+		title = "lbSaveMe";
 		text = PlayerPrefsExt.GetInt(freeTimesKey) > 0 ? "lblSaveMeFree" : "lblSaveMeBuy";
 		Lifetime = countdown;
 		onChoice1 = OnYes;
