@@ -12,7 +12,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
+		public float volume = 1f;
 		public bool mute, loop, playOnAwake = true;
 		bool playing;
 		double start;

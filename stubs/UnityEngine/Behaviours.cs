@@ -43,7 +43,6 @@ namespace UnityEngine
 			mActive = value;
 			Engine.Refresh(this, false);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 
@@ -147,7 +146,6 @@ namespace UnityEngine
 			set { if ((object)mGo == null) base.name = value; else mGo.name = value; }
 		}
 		public string tag { get { return mGo.tag; } set { mGo.tag = value; } }
-		public bool CompareTag(string t) { return mGo.tag == t; }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 
@@ -180,7 +178,6 @@ namespace UnityEngine
 				if ((object)mGo != null && !destroyed) Engine.UpdateComp(this, mGo.activeInHierarchy);
 			}
 		}
-		public bool isActiveAndEnabled { get { return live; } }
 		internal override bool On { get { return mEnabled; } }
 	}
 
@@ -214,8 +211,6 @@ namespace UnityEngine
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
 		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }

@@ -37,7 +37,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static void Quit() { Engine.Quit(); }
 		public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
 
@@ -89,7 +88,7 @@ namespace UnityEngine
 	{
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public bool orthographic;
-		public float orthographicSize = 5f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float orthographicSize = 5f, depth;
 		public int cullingMask = -1;
 
 		public float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public bool OverlapPoint(Vector2 point)
 		{
@@ -36,7 +35,7 @@ namespace UnityEngine
 	{
 		public Collider2D collider;
 		public Vector2 point;
-		public float distance, fraction;
+		public float distance;
 		public Transform transform { get { return (object)collider == null ? null : collider.transform; } }
 		public static implicit operator bool(RaycastHit2D h) { return (object)h.collider != null; }
 	}
@@ -84,7 +83,7 @@ namespace UnityEngine
 				float t = 0;
 				if (point) { if (!c.OverlapPoint(origin)) continue; }
 				else if (!Slab(c.bounds, origin, d, distance, out t)) continue;
-				hits.Add(new RaycastHit2D { collider = c, point = origin + d * t, distance = t, fraction = point || float.IsInfinity(distance) ? 0 : t / distance });
+				hits.Add(new RaycastHit2D { collider = c, point = origin + d * t, distance = t });
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits.ToArray();

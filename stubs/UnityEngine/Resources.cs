@@ -2,7 +2,6 @@
 // Resources: text files under Resources/ of the output folder, loaded as TextAsset.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -12,7 +11,6 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { mText = text ?? ""; }
 		public string text { get { return mText; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(mText); } }
 		public override string ToString() { return mText; }
 	}
 

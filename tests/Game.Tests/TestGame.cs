@@ -53,12 +53,16 @@ namespace Game.Tests
 			Engine.Frame();
 		}
 
-		// Runs the commands and returns what they printed.
+		// Runs the commands and returns what they printed; an exception inside the game fails the test.
 		public string Do(params string[] commands)
 		{
 			output.GetStringBuilder().Clear();
 			foreach (string c in commands)
+			{
 				Player.Execute(c);
+				string thrown = Engine.Logged.Find(l => l.StartsWith("Exception"));
+				Assert.True(thrown == null, thrown);
+			}
 			return output.ToString();
 		}
 
