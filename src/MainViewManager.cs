@@ -39,12 +39,11 @@ public class MainViewManager : BaseViewManager
         ShowView(gameView);
     }
 
-    /// <summary>
-    /// Opens the menu start view first, then moves the menu to the shop.
-    /// </summary>
     public void OnShopView()
     {
-        OnMenuViewEvent();
+        // Straight to the shop, as for the upgrades: a start view fading in would ignore it.
+        AddishionalTexture(false);
+        ShowView(menuView);
         menuView.GetComponent<MenuViewManager>().OnShopViewEvent();
         shopButton.value = false;
     }
