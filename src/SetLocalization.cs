@@ -49,6 +49,7 @@ public class SetLocalization : MonoBehaviour {
 
     private void SetLocaliz (string lang) {
         Localization.language = lang;
+        i = localizationList.FindIndex (l => l.localizationFile.name == lang);
         PlayerPrefsExt.SetString ("CurrentLanguage", lang);
         PlayerPrefsExt.Save ();
     }
@@ -60,8 +61,7 @@ public class SetLocalization : MonoBehaviour {
     }
 
     /// <summary>
-    /// Cycles through the files, wrapping to 0 after the last; i starts at 0, so the first call
-    /// gives index 1.
+    /// Cycles through the files from the one in use, wrapping to 0 after the last.
     /// </summary>
     private string ReturnLocalization () {
         if (++i >= localizationList.Count)
