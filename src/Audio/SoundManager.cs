@@ -16,6 +16,7 @@ public class SoundManager {
 	protected SoundManager()
 	{
         Messenger.AddListener<GameSettings.Options, object>("OnOptionChanged", OnMuteChanged);
+        Mute = GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE);
 	}
 
     private void OnMuteChanged(GameSettings.Options optionName, object newValue)
