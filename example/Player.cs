@@ -177,7 +177,7 @@ namespace Example
 		public void Show()
 		{
 			numbered.Clear();
-			output.WriteLine("view: " + OpenView());
+			output.WriteLine("view: " + OpenView() + Fading());
 			List<string> open = Popups().Select(p => p.name).ToList();
 			output.WriteLine("popups: " + (open.Count == 0 ? "none" : string.Join(", ", open)));
 
@@ -187,6 +187,18 @@ namespace Example
 			foreach (UILabel l in scene.Root.GetComponentsInChildren<UILabel>())
 				if (l.enabled && !string.IsNullOrEmpty(l.text) && !Under(l.transform, bins))
 					output.WriteLine("  " + PathOf(l.gameObject) + " = " + l.text);
+			List<string> toggles = new List<string>();
+			foreach (UIToggle t in scene.Root.GetComponentsInChildren<UIToggle>())
+				toggles.Add("  " + PathOf(t.gameObject) + " = " + (t.value ? "on" : "off"));
+			foreach (ToggleCheckbox c in scene.Root.GetComponentsInChildren<ToggleCheckbox>())
+				toggles.Add("  " + PathOf(c.gameObject) + " = " + (c.checkSprite.alpha > 0.5f ? c.checkSprite : c.uncheckSprite).spriteName);
+			if (toggles.Count > 0)
+			{
+				output.WriteLine("toggles:");
+				toggles.ForEach(output.WriteLine);
+			}
+			foreach (UIScrollView v in scene.Root.GetComponentsInChildren<UIScrollView>())
+				output.WriteLine("scrolled: " + PathOf(v.gameObject) + " by " + (-v.panel.clipOffset.y).ToString("0", CultureInfo.InvariantCulture));
 			List<string> sprites = new List<string>();
 			foreach (UISprite s in scene.Root.GetComponentsInChildren<UISprite>())
 				if (!string.IsNullOrEmpty(s.spriteName) && !Under(s.transform, columns) && !Under(s.transform, bins) && (s.GetComponentInParent<Popup>() != null || s.GetComponentInParent<InfoPopup>() != null))
@@ -221,13 +233,20 @@ namespace Example
 					output.WriteLine("  " + (s + 1) + ". " + Number(bin.gameObject) + " " + bin.trashType + " " + bin.labelCapacity.text + (full ? " FULL" : "")
 						+ " (cover " + bin.coverSprite.spriteName + ")");
 				}
+				Camera cam = scene.Board.GetComponentInChildren<Camera>();
+				output.WriteLine("board camera: rect x " + F(cam.rect.x) + " y " + F(cam.rect.y) + " w " + F(cam.rect.width) + " h " + F(cam.rect.height) + ", size " + F(cam.orthographicSize));
 			}
 
 			List<string> playing = new List<string>();
 			foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
 				if (a.isPlaying && a.clip != null)
-					playing.Add((a.gameObject.name == "Music" ? "music " : "") + a.clip.name + (a.loop ? " (loop)" : "") + (a.mute ? " (muted)" : ""));
+					playing.Add((a.gameObject.name == "Music" ? "music " : "") + a.clip.name + (a.loop ? " (loop)" : "") + (a.mute ? " (muted)" : "")
+						+ (a.volume < 1f ? " at " + a.volume.ToString("0.##", CultureInfo.InvariantCulture) : ""));
 			output.WriteLine("playing: " + (playing.Count == 0 ? "nothing" : string.Join(", ", playing)));
+			RequestChars chars = scene.Root.GetComponentInChildren<RequestChars>();
+			CharacterInfo ci;
+			output.WriteLine("font " + chars.font.name + " ready at sizes: " + string.Join(" ", Enumerable.Range(1, 300).Where(n =>
+				chars.font.GetCharacterInfo('a', out ci, n, chars.style) || chars.font.GetCharacterInfo('0', out ci, n, chars.style))));
 			if (Engine.Logged.Count > 0)
 			{
 				output.WriteLine("log:");
@@ -235,6 +254,22 @@ namespace Example
 					output.WriteLine("  " + l);
 				Engine.Logged.Clear();
 			}
+		}
+
+		static string F(float f)
+		{
+			return f.ToString("0.00", CultureInfo.InvariantCulture);
+		}
+
+		// The views of the open managers that are still fading in or out, with their alpha.
+		string Fading()
+		{
+			List<string> fading = new List<string>();
+			foreach (BaseViewManager m in scene.Root.GetComponentsInChildren<BaseViewManager>())
+				foreach (Transform v in m.transform)
+					if (v.gameObject.activeSelf && v.GetComponent<TweenAlpha>() != null && v.GetComponent<UIPanel>().alpha < 1f)
+						fading.Add(v.name + " " + F(v.GetComponent<UIPanel>().alpha));
+			return fading.Count == 0 ? "" : " (fading: " + string.Join(", ", fading) + ")";
 		}
 
 		string Number(GameObject go)
