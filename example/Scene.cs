@@ -6,6 +6,15 @@ using UnityEngine;
 
 namespace Example
 {
+	// What a checkbox in the settings turns on or off: no option of the game, so it only says it.
+	public class CheckboxReceiver : MonoBehaviour
+	{
+		void SM_OnActivate(bool on)
+		{
+			Debug.Log("[Checkbox] " + name + (on ? " on" : " off"));
+		}
+	}
+
 	public class Scene
 	{
 		public const float PixelsPerUnit = 640f;
@@ -329,6 +338,8 @@ namespace Example
 			GameObject check = NGUITools.AddChild(set.gameObject, Prefab("ToggleCheckbox"));
 			check.name = "Vibration";
 			check.transform.localPosition = new Vector3(0, -40, 0);
+			check.GetComponent<ToggleCheckbox>().eventReceiver = check.AddComponent<CheckboxReceiver>().gameObject;
+			Label(check.transform, "Label", 0, 60, 4, "lbVibration");
 			Menu.settingsView = settings.gameObject;
 
 			InfoView info = View<InfoView>(mt, "InfoView", "lbInfo", true, false, false);
@@ -341,7 +352,9 @@ namespace Example
 			Box(info.gameObject, 720, 1000);
 			Label(it, "Caption", 0, 450, 3, "lbCredits");
 			GameObject list = Node(it, "List", 0, 350);
-			list.AddComponent<UITable>().enabled = false;
+			UITable credits = list.AddComponent<UITable>();
+			credits.padding = new Vector2(0, 25);
+			credits.enabled = false;
 			info.listDevelopers = list;
 			info.prefabDeveloper = Prefab("Developer");
 			Menu.infoView = info.gameObject;

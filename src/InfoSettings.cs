@@ -17,10 +17,16 @@ public class InfoSettings
 		}
 	}
 
+	// InfoView lists them from the last up.
 	public List<DeveloperInfo> developerInfo = new List<DeveloperInfo>
 	{
-		new DeveloperInfo("Game design and code", "Trasher", "team"),
-		new DeveloperInfo("Art and sound", "Trasher", "team"),
-		new DeveloperInfo("Version", string.Empty, "###VERSION###")
+		new DeveloperInfo("Version", string.Empty, "###VERSION###"),
+		new DeveloperInfo("Thanks for playing!", string.Empty, string.Empty),
+		new DeveloperInfo("Testing", "Trasher", "team"),
+		new DeveloperInfo("Music and sound", "Trasher", "team"),
+		new DeveloperInfo("Art and animation", "Trasher", "team"),
+		new DeveloperInfo("Programming", "Trasher", "team"),
+		new DeveloperInfo("Game design", "Trasher", "team"),
+		new DeveloperInfo("Producer", "Trasher", "team")
 	};
 }
