@@ -189,13 +189,17 @@ namespace Example
 					output.WriteLine("  " + PathOf(l.gameObject) + " = " + l.text);
 			List<string> sprites = new List<string>();
 			foreach (UISprite s in scene.Root.GetComponentsInChildren<UISprite>())
-				if (!string.IsNullOrEmpty(s.spriteName) && !Under(s.transform, columns) && !Under(s.transform, bins) && (s.GetComponentInParent<Popup>() != null || s.GetComponentInParent<InfoPopup>() != null))
+				if (!string.IsNullOrEmpty(s.spriteName) && !Under(s.transform, columns) && !Under(s.transform, bins) && (s.GetComponentInParent<Popup>() != null || s.GetComponentInParent<InfoPopup>() != null || s.GetComponentInParent<UpgradeItem>() != null))
 					sprites.Add("  " + PathOf(s.gameObject) + " = " + s.spriteName);
 			if (sprites.Count > 0)
 			{
 				output.WriteLine("sprites:");
 				sprites.ForEach(output.WriteLine);
 			}
+
+			// The shop's rows share one name: numbered, so that `tap #N` buys one.
+			foreach (StoreItem si in scene.Root.GetComponentsInChildren<StoreItem>())
+				output.WriteLine("store item " + Number(si.gameObject) + " " + si.name.text + "  " + si.price.text);
 
 			if (scene.Board.gameObject.activeInHierarchy)
 			{
@@ -207,7 +211,8 @@ namespace Example
 					output.WriteLine("  column " + (c + 1) + ":" + (above > 0 ? " " + above + " more above the screen" : ""));
 					foreach (TrashItem i in items.Where(i => i.transform.position.y <= 1f))
 						output.WriteLine("    " + Number(i.gameObject) + " " + PathOf(i.gameObject) + "  " + i.TypeOfTrash + "  " + i.CurrentState
-							+ "  y=" + i.transform.position.y.ToString("0.00", CultureInfo.InvariantCulture));
+							+ "  y=" + i.transform.position.y.ToString("0.00", CultureInfo.InvariantCulture)
+							+ (i.configurate == null ? "" : "  " + i.configurate.spriteName + ", " + i.configurate.coins + " coins"));
 				}
 				foreach (TrashItem i in scene.Root.GetComponentsInChildren<TrashItem>().Where(i => !Under(i.transform, columns) && i.transform.parent.GetComponent<TrashItem>() == null))
 					output.WriteLine("  elsewhere: " + Number(i.gameObject) + " " + PathOf(i.gameObject) + "  " + i.TypeOfTrash + "  " + i.CurrentState);

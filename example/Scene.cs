@@ -603,6 +603,7 @@ namespace Example
 			Widget<UISprite>(ui, 3, 640, 160);
 			Box(ui, 640, 160);
 			ui.AddComponent<UIButton>();
+			ui.AddComponent<UIDragScrollView>();
 			UpgradeItem upItem = ui.AddComponent<UpgradeItem>();
 			upItem.icon = Sprite(ui.transform, "Icon", null, -260, 0, 4, 100, 100);
 			upItem.name = Label(ui.transform, "Name", -60, 50, 4);
@@ -615,8 +616,9 @@ namespace Example
 			upItem.canBuyList = new GameObject[6];
 			for (int i = 0; i < 6; i++)
 			{
-				upItem.boughtList[i] = Sprite(ui.transform, "Bought" + (i + 1), "level_bought", -160 + 40 * i, -60, 4, 30, 30);
-				upItem.canBuyList[i] = Sprite(ui.transform, "CanBuy" + (i + 1), null, -160 + 40 * i, -60, 4, 30, 30).gameObject;
+				// Off until a chain of that many levels turns them on: the chains are 4 to 6 long.
+				upItem.boughtList[i] = Off(Sprite(ui.transform, "Bought" + (i + 1), "level_bought", -160 + 40 * i, -60, 4, 30, 30).gameObject).GetComponent<UISprite>();
+				upItem.canBuyList[i] = Off(Sprite(ui.transform, "CanBuy" + (i + 1), null, -160 + 40 * i, -60, 4, 30, 30).gameObject);
 			}
 
 			GameObject dev = Node(p, "Developer");

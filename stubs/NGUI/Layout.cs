@@ -136,6 +136,19 @@ public class UIScrollView : MonoBehaviour
 	}
 }
 
+// On a list item: the finger's drag on it moves the scroll view above it.
+public class UIDragScrollView : MonoBehaviour
+{
+	void OnPress(bool pressed) { Forward("OnPress", pressed); }
+	void OnDrag(Vector2 delta) { Forward("OnDrag", delta); }
+
+	void Forward(string message, object arg)
+	{
+		UIScrollView s = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (s != null) s.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
 // Springs the scroll view above so that a child sits in the middle of the clip area.
 public class UICenterOnChild : MonoBehaviour
 {
