@@ -61,6 +61,7 @@ public class NetworkController : MonoBehaviour
 				onFail(error);
 			yield break;
 		}
+		Debug.Log("[Network] " + url.Replace(BASE_URL, "") + ": code " + json["code"]);
 		T result = new T();
 		result.FromJson(json);
 		if (onSuccess != null)

@@ -78,34 +78,39 @@ public static class GoogleIAB
 		GoogleIABManager.Inventory(new List<GooglePurchase>(Owned), catalogue);
 	}
 
+	// The payment sheet stays open half a second; then the purchase fails (owned, unknown, not paid) or is paid.
 	public static void purchaseProduct(string sku)
 	{
 		bool paid = payNext;
 		payNext = false;
-		if (Owned.Exists(p => p.productId == sku))
+		Debug.Log("[Store] purchase " + sku + ": the store asks for payment");
+		GoogleIABManager.Later(() =>
 		{
-			Debug.Log("[Store] purchase " + sku + ": failed, item already owned (7)");
-			GoogleIABManager.PurchaseFailed("Item Already Owned", 7);
-		}
-		else if (!Prices().ContainsKey(sku))
-		{
-			Debug.Log("[Store] purchase " + sku + ": failed, item unavailable (4)");
-			GoogleIABManager.PurchaseFailed("Item Unavailable", 4);
-		}
-		else if (!paid)
-		{
-			Debug.Log("[Store] purchase " + sku + ": failed, the user has not paid (1)");
-			GoogleIABManager.PurchaseFailed("User canceled", 1);
-		}
-		else
-		{
-			orders++;
-			GooglePurchase p = new GooglePurchase { productId = sku, orderId = "GPA.0000-" + orders, signature = "stand-in-signature-" + orders };
-			p.originalJson = "{\"orderId\":\"" + p.orderId + "\",\"productId\":\"" + sku + "\",\"purchaseState\":0,\"purchaseToken\":\"token-" + orders + "\"}";
-			Owned.Add(p);
-			Debug.Log("[Store] purchase " + sku + ": paid, order " + p.orderId);
-			GoogleIABManager.Purchased(p);
-		}
+			if (Owned.Exists(p => p.productId == sku))
+			{
+				Debug.Log("[Store] purchase " + sku + ": failed, item already owned (7)");
+				GoogleIABManager.PurchaseFailed("Item Already Owned", 7);
+			}
+			else if (!Prices().ContainsKey(sku))
+			{
+				Debug.Log("[Store] purchase " + sku + ": failed, item unavailable (4)");
+				GoogleIABManager.PurchaseFailed("Item Unavailable", 4);
+			}
+			else if (!paid)
+			{
+				Debug.Log("[Store] purchase " + sku + ": failed, the user has not paid (1)");
+				GoogleIABManager.PurchaseFailed("User canceled", 1);
+			}
+			else
+			{
+				orders++;
+				GooglePurchase p = new GooglePurchase { productId = sku, orderId = "GPA.0000-" + orders, signature = "stand-in-signature-" + orders };
+				p.originalJson = "{\"orderId\":\"" + p.orderId + "\",\"productId\":\"" + sku + "\",\"purchaseState\":0,\"purchaseToken\":\"token-" + orders + "\"}";
+				Owned.Add(p);
+				Debug.Log("[Store] purchase " + sku + ": paid, order " + p.orderId);
+				GoogleIABManager.Purchased(p);
+			}
+		}, 15);
 	}
 
 	public static void consumeProduct(string sku)

@@ -18,19 +18,19 @@ public class GoogleIABManager : MonoBehaviour
 	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
-	// answers waiting for a frame after the one they were asked in
+	// answers with the frame they are due in: the next one, or half a second later for the catalogue and the payment sheet
 	internal static readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
 
-	static void Later(Action raise)
+	internal static void Later(Action raise, int frames = 1)
 	{
-		pending.Add(new KeyValuePair<int, Action>(Time.frameCount, raise));
+		pending.Add(new KeyValuePair<int, Action>(Time.frameCount + frames, raise));
 	}
 
 	internal static void BillingSupported() { Later(() => { if (billingSupportedEvent != null) billingSupportedEvent(); }); }
 
 	internal static void Inventory(List<GooglePurchase> purchases, List<GoogleSkuInfo> catalogue)
 	{
-		Later(() => { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, catalogue); });
+		Later(() => { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, catalogue); }, 15);
 	}
 
 	internal static void Purchased(GooglePurchase p)
@@ -50,8 +50,8 @@ public class GoogleIABManager : MonoBehaviour
 
 	void Update()
 	{
-		List<KeyValuePair<int, Action>> due = pending.FindAll(a => a.Key != Time.frameCount);
-		pending.RemoveAll(a => a.Key != Time.frameCount);
+		List<KeyValuePair<int, Action>> due = pending.FindAll(a => a.Key <= Time.frameCount);
+		pending.RemoveAll(a => a.Key <= Time.frameCount);
 		foreach (KeyValuePair<int, Action> a in due)
 			a.Value();
 	}
