@@ -1,7 +1,7 @@
 // Stand-in for the Prime31 Google Play billing plug-in (GoogleIAB) and the store behind it: not the plug-in, a small
 // replacement. Billing is supported; the catalogue comes from prices.txt (embedded beside it, one "storeSku price
 // currency" a line); the user pays for nothing unless a test calls PayNextPurchase. Answers come through
-// GoogleIABManager on a later frame; every call is logged as "[Store] ...".
+// GoogleIABManager on a later frame (the catalogue and purchases half a second later); every call is logged as "[Store] ...".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -78,7 +78,7 @@ public static class GoogleIAB
 		GoogleIABManager.Inventory(new List<GooglePurchase>(Owned), catalogue);
 	}
 
-	// The payment sheet stays open half a second; then the purchase fails (owned, unknown, not paid) or is paid.
+	// The payment sheet stays open half a second, then the purchase fails (owned, unknown, not paid) or is paid.
 	public static void purchaseProduct(string sku)
 	{
 		bool paid = payNext;
