@@ -575,7 +575,6 @@ public class GameController : MonoBehaviour {
             {
                 gameEndWithToxic = true;
                 lives = 0;
-                ShowHUDScore();
             }
             else if(bin.trashType == trashItem.configurate.typeOfTrash && !isFull)
             {
