@@ -204,13 +204,17 @@ namespace Example
 				{
 					List<TrashItem> items = columns[c].GetComponentsInChildren<TrashItem>().OrderBy(i => i.transform.position.y).ToList();
 					int above = items.Count(i => i.transform.position.y > 1f);
-					output.WriteLine("  column " + (c + 1) + ":" + (above > 0 ? " " + above + " more above the screen" : ""));
+					ColumnController cc = scene.Columns[c];
+					output.WriteLine("  column " + (c + 1) + ": lap " + cc.SecondPart.GetComponent<TweenPosition>().duration.ToString("0.0", CultureInfo.InvariantCulture)
+						+ " s, quantity " + cc.randomRange + (above > 0 ? ", " + above + " more above the screen" : ""));
 					foreach (TrashItem i in items.Where(i => i.transform.position.y <= 1f))
 						output.WriteLine("    " + Number(i.gameObject) + " " + PathOf(i.gameObject) + "  " + i.TypeOfTrash + "  " + i.CurrentState
 							+ "  y=" + i.transform.position.y.ToString("0.00", CultureInfo.InvariantCulture));
 				}
 				foreach (TrashItem i in scene.Root.GetComponentsInChildren<TrashItem>().Where(i => !Under(i.transform, columns) && i.transform.parent.GetComponent<TrashItem>() == null))
 					output.WriteLine("  elsewhere: " + Number(i.gameObject) + " " + PathOf(i.gameObject) + "  " + i.TypeOfTrash + "  " + i.CurrentState);
+				if (scene.Controller.trashFail.alpha > 0f)
+					output.WriteLine("red alert (alpha " + scene.Controller.trashFail.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")");
 				output.WriteLine("bins:");
 				for (int s = 0; s < bins.Length; s++)
 				{
