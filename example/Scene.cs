@@ -438,7 +438,8 @@ namespace Example
 				MakeBin(slot.transform, BinTypes[c]);
 			}
 
-			Button(v, "Pause", "lbPause", 290, 500, 10, Call(Board, "OnPauseEvent"));
+			// In the HUD row, clear of the trash the player grabs at the top of the fifth column.
+			Button(v, "Pause", "lbPause", 290, 600, 10, Call(Board, "OnPauseEvent"));
 			Board.pausePopup = Prefab("PausePopup");
 
 			// The board's own camera, kept on the board's corners.
