@@ -455,9 +455,10 @@ namespace Example
 		{
 			GameObject part = Node(column, name);
 			part.AddComponent<TweenPosition>().enabled = false;
+			// Top to bottom: a swipe gathers the run below it in this order (SlotController).
 			for (int i = 0; i < 11; i++)
 			{
-				GameObject slot = Node(part.transform, "Slot" + (i + 1), 0, 128 + 256 * i);
+				GameObject slot = Node(part.transform, "Slot" + (i + 1), 0, 128 + 256 * (10 - i));
 				SlotController sc = slot.AddComponent<SlotController>();
 				Box(slot, 256, 256);
 				slot.AddComponent<UIDragDropContainer>();
