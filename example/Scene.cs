@@ -547,7 +547,11 @@ namespace Example
 			trash.spriteObject = Sprite(item.transform, "Icon", null, 0, 0, 3, 200, 200);
 
 			foreach (string fx in new[] { "FX_Heap", "FX_Toxic" })
-				Node(p, fx).AddComponent<SetRenderQueue>();
+			{
+				GameObject go = Node(p, fx);
+				go.AddComponent<SetRenderQueue>();
+				go.AddComponent<Particles>();
+			}
 			Sprite(p, "Ray", "ray", 0, 0, 2, 40, 400);
 
 			// Confirm popup and the save-me popup built on it.
@@ -703,6 +707,18 @@ namespace Example
 			u.capacityBin = Off(Label(t, "Capacity", 0, 160, 22).gameObject).GetComponent<UILabel>();
 			u.capacityBackround = Sprite(u.capacityBin.transform, "Background", null, 0, 0, 21, 120, 50);
 			Button(t, "Ok", "constOk", 0, -300, 21, Call(u, "ClosePopup"));
+		}
+	}
+
+	// An effect's particles: they play for a moment, then the effect removes itself (autodestruct), so
+	// the slot it was played in is free again.
+	public class Particles : MonoBehaviour
+	{
+		public float duration = 1f;
+
+		void Start()
+		{
+			Destroy(gameObject, duration);
 		}
 	}
 }
