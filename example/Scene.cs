@@ -451,7 +451,8 @@ namespace Example
 				MakeBin(slot.transform, BinTypes[c]);
 			}
 
-			Button(v, "Pause", "lbPause", 290, 500, 10, Call(Board, "OnPauseEvent"));
+			// In the HUD row, clear of the trash the player grabs at the top of the fifth column.
+			Button(v, "Pause", "lbPause", 290, 600, 10, Call(Board, "OnPauseEvent"));
 			Board.pausePopup = Prefab("PausePopup");
 
 			// The board's own camera, kept on the board's corners.
@@ -467,9 +468,10 @@ namespace Example
 		{
 			GameObject part = Node(column, name);
 			part.AddComponent<TweenPosition>().enabled = false;
+			// Top to bottom: a swipe gathers the run below it in this order (SlotController).
 			for (int i = 0; i < 11; i++)
 			{
-				GameObject slot = Node(part.transform, "Slot" + (i + 1), 0, 128 + 256 * i);
+				GameObject slot = Node(part.transform, "Slot" + (i + 1), 0, 128 + 256 * (10 - i));
 				SlotController sc = slot.AddComponent<SlotController>();
 				Box(slot, 256, 256);
 				slot.AddComponent<UIDragDropContainer>();
@@ -558,7 +560,11 @@ namespace Example
 			trash.spriteObject = Sprite(item.transform, "Icon", null, 0, 0, 3, 200, 200);
 
 			foreach (string fx in new[] { "FX_Heap", "FX_Toxic" })
-				Node(p, fx).AddComponent<SetRenderQueue>();
+			{
+				GameObject go = Node(p, fx);
+				go.AddComponent<SetRenderQueue>();
+				go.AddComponent<Particles>();
+			}
 			Sprite(p, "Ray", "ray", 0, 0, 2, 40, 400);
 
 			// Confirm popup and the save-me popup built on it.
@@ -716,6 +722,18 @@ namespace Example
 			u.capacityBin = Off(Label(t, "Capacity", 0, 160, 22).gameObject).GetComponent<UILabel>();
 			u.capacityBackround = Sprite(u.capacityBin.transform, "Background", null, 0, 0, 21, 120, 50);
 			Button(t, "Ok", "constOk", 0, -300, 21, Call(u, "ClosePopup"));
+		}
+	}
+
+	// An effect's particles: they play for a moment, then the effect removes itself (autodestruct), so
+	// the slot it was played in is free again.
+	public class Particles : MonoBehaviour
+	{
+		public float duration = 1f;
+
+		void Start()
+		{
+			Destroy(gameObject, duration);
 		}
 	}
 }
