@@ -454,7 +454,9 @@ namespace Example
 		{
 			GameObject part = Node(column, name);
 			part.AddComponent<TweenPosition>().enabled = false;
-			for (int i = 0; i < 11; i++)
+			// Slots in the hierarchy from the top down, as a vertical grid lists them: the last piece a
+			// part is filled with is its lowest, the first to come on screen (the learn-to-play target).
+			for (int i = 10; i >= 0; i--)
 			{
 				GameObject slot = Node(part.transform, "Slot" + (i + 1), 0, 128 + 256 * i);
 				SlotController sc = slot.AddComponent<SlotController>();
