@@ -61,15 +61,16 @@ public class Bin : BaseItem
 
 	/// <summary>
 	/// Catches the trash whose centre is in (or already below) the bin's box: pieces riding a column
-	/// (Idle in a slot) or sliding down. Dragged pieces have no collider and are left alone.
+	/// (Idle in a slot) or sliding down. Dragged pieces have no collider and are left alone. It works
+	/// while time runs: a tutorial's drag lets the piece move before the round is back to Play.
 	/// </summary>
 	void Update()
 	{
-		if (box == null || GameController.Instance.currentStateGame != GameState.Play)
+		if (box == null || Time.timeScale == 0)
 			return;
 		Bounds bounds = box.bounds;
 		int n = Physics2D.OverlapCircleNonAlloc(transform.position, bounds.extents.magnitude, overlaps);
-		for (int i = 0; i < n && GameController.Instance.currentStateGame == GameState.Play; i++)
+		for (int i = 0; i < n && Time.timeScale > 0; i++)
 		{
 			TrashItem item = overlaps[i].GetComponent<TrashItem>();
 			if (item == null || !IsCatchable(item))
