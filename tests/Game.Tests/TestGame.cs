@@ -44,6 +44,8 @@ namespace Game.Tests
 			NativePluginManager.Reset();
 			FlurryAndroid.Sent.Clear();
 			EnvironmentMusic.reset = true;
+			// The game draws its packing key once a process: drawn here, a test's seed gives the same board in any order.
+			Utils.Pack(0);
 			if (beforeScene != null)
 				beforeScene();
 			MusicManager.Singleton.Mute = GameSettings.Instance.GetBoolOption(GameSettings.Options.MUSIC_MUTE);
