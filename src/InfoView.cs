@@ -82,7 +82,7 @@ public class InfoView : BaseView
         // Drops a pending drag reset or scroll start so a reopened screen does not get a stale one.
         CancelInvoke();
 
-        StopAllCoroutines();
+        StopCoroutine(StartMove());
         isDrag = false;
     }
 
