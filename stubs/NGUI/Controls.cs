@@ -62,18 +62,11 @@ public class UIEventTrigger : MonoBehaviour
 {
 	public static UIEventTrigger current;
 
-	public List<EventDelegate> onPress = new List<EventDelegate>();
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	public List<EventDelegate> onDragStart = new List<EventDelegate>();
-	public List<EventDelegate> onDrag = new List<EventDelegate>();
-	public List<EventDelegate> onDragEnd = new List<EventDelegate>();
 
-	void OnPress(bool pressed) { Fire(pressed ? onPress : onRelease); }
+	void OnPress(bool pressed) { if (!pressed) Fire(onRelease); }
 	void OnClick() { Fire(onClick); }
-	void OnDragStart() { Fire(onDragStart); }
-	void OnDrag(Vector2 delta) { Fire(onDrag); }
-	void OnDragEnd() { Fire(onDragEnd); }
 
 	void Fire(List<EventDelegate> list)
 	{

@@ -79,16 +79,6 @@ public abstract class UITweener : MonoBehaviour
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-
-	public void Play(bool forward)
-	{
-		mAmountPerDelta = Mathf.Abs(amountPerDelta) * (forward ? 1f : -1f);
-		enabled = true;
-	}
-
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	public void ResetToBeginning()
 	{

@@ -210,7 +210,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Inv { owner = this, method = methodName, due = Engine.time + time }); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
 	}
 
 	public class YieldInstruction { }
