@@ -37,6 +37,8 @@ namespace Example
 		{
 			Scene s = new Scene();
 			s.Make();
+			// Unity runs every active script's Start in the first frame, before any touch can come.
+			Engine.Frame();
 			return s;
 		}
 

@@ -52,7 +52,6 @@ namespace Game.Tests
 			SoundManager.Singleton.Mute = GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE);
 			Scene = Scene.Build();
 			Player = new Player(Scene, output);
-			Engine.Frame();
 		}
 
 		// Runs the commands and returns what they printed; an exception inside the game fails the test.
