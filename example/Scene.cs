@@ -319,7 +319,11 @@ namespace Example
 
 			UpgradeView upgrade = View<UpgradeView>(mt, "UpgradeView", "lbUpgrade", true, true, false);
 			GameObject upScroll = Node(upgrade.transform, "Scroll", 0, 100);
-			upScroll.AddComponent<UIPanel>().depth = 2;
+			UIPanel upPanel = upScroll.AddComponent<UIPanel>();
+			upPanel.depth = 2;
+			// The list is clipped to the view's area, from below the back button down to the menu bar.
+			upPanel.clipping = UIDrawCall.Clipping.SoftClip;
+			upPanel.baseClipRegion = new Vector4(0, -100, 720, 1040);
 			upgrade.scrollView = upScroll.AddComponent<UIScrollView>();
 			upgrade.scrollView.movement = UIScrollView.Movement.Vertical;
 			upgrade.table = Node(upScroll.transform, "Table").AddComponent<UITable>();

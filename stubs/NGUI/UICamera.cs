@@ -96,6 +96,8 @@ public class UICamera : MonoBehaviour
 			{
 				// On equal depth a child wins over the object it lies in.
 				GameObject go = hit.collider.gameObject;
+				UIPanel panel = NGUITools.FindInParents<UIPanel>(go);
+				if (panel != null && !panel.IsVisible(w)) continue;
 				int d = RaycastDepth(go);
 				if (d > bestDepth || d == bestDepth && best != null && go.transform.IsChildOf(best.transform)) { bestDepth = d; best = go; }
 			}

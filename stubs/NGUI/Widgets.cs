@@ -15,6 +15,7 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIDrawCall
 {
+	public enum Clipping { None, SoftClip }
 	public int renderQueue;
 }
 
@@ -78,6 +79,16 @@ public class UIPanel : UIRect
 	// Clip rectangle in the panel's space: x, y = centre, z, w = size.
 	public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
 	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
+	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
+
+	// Whether a world point lies inside the clip area: always, where the panel does not clip.
+	public bool IsVisible(Vector3 world)
+	{
+		if (clipping == UIDrawCall.Clipping.None) return true;
+		Vector3 p = transform.InverseTransformPoint(world);
+		Vector4 c = mClipRange;
+		return Mathf.Abs(p.x - c.x - mClipOffset.x) <= c.z * 0.5f && Mathf.Abs(p.y - c.y - mClipOffset.y) <= c.w * 0.5f;
+	}
 
 	public void Refresh() { }
 }

@@ -40,14 +40,14 @@ namespace Game.Tests
 				Assert.Equal(1, AchievementsManager.Instance.GetParameterValue(AchievementParameters.BinUpgrades));
 
 				// The lower rows are reached by scrolling the list.
-				string item = game.Do("tap Ok", "flick 12bins 0 600", "flick 22items 0 600", "tap 22items", "wait 1", "show");
+				string item = game.Do("tap Ok", "flick 12bins 0 600", "tap 22items", "wait 1", "show");
 				Assert.Contains("UnlockItemPopup(Clone)/Title = New trash item!", item);
 				Assert.Contains("UnlockItemPopup(Clone)/ItemIcon = fish_bone", item);
 				Assert.Contains("UnlockItemPopup(Clone)/Score = 20", item);
 				Assert.Contains("UnlockItemPopup(Clone)/Coins = 2", item);
 				Assert.Contains("UpgradeName=item_food_02, UpgradePreviouslyMade=True, UpgradesMade=2", item);
 
-				string heart = game.Do("tap Ok", "tap 32hearts", "wait 1", "show");
+				string heart = game.Do("tap Ok", "flick 22items 0 600", "tap 32hearts", "wait 1", "show");
 				Assert.Contains("UnlockItemPopup(Clone)/Title = More lives!", heart);
 				Assert.Contains("UnlockItemPopup(Clone)/Score = 4", heart);
 				Assert.Contains("MainView/Menu/Coins = 550", heart);
@@ -70,6 +70,10 @@ namespace Game.Tests
 		{
 			using (TestGame game = Rich(3700))
 			{
+				// The rows below the list's area take no touch: the menu bar under them gets it.
+				string bar = game.Do("tap UpgradeButton", "wait 1", "tap ShopButton", "wait 1", "show");
+				Assert.Contains("view: Menu/ShopView", bar);
+				Assert.DoesNotContain("UPGRADE_MADE", bar);
 				game.Do("tap UpgradeButton", "wait 1", "flick 12bins 0 600", "flick 22items 0 600");
 				for (int i = 0; i < 4; i++)
 					game.Do("tap 32hearts", "wait 1", "tap Ok", "wait 1");
