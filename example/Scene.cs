@@ -474,9 +474,8 @@ namespace Example
 		{
 			GameObject part = Node(column, name);
 			part.AddComponent<TweenPosition>().enabled = false;
-			// Top to bottom, as a vertical grid lists them: a swipe gathers the run below it in this order
-			// (SlotController), and the last piece a part is filled with is its lowest, the first to come on
-			// screen (the learn-to-play target).
+			// Top to bottom, as a vertical grid lists them: the last piece a part is filled with is its
+			// lowest, the first to come on screen (the learn-to-play target).
 			for (int i = 0; i < 11; i++)
 			{
 				GameObject slot = Node(part.transform, "Slot" + (i + 1), 0, 128 + 256 * (10 - i));

@@ -75,6 +75,8 @@ public class SlotController : MonoBehaviour {
     {
         var root = transform.parent.parent;
         SlotController[] slotControllers = root.GetComponentsInChildren<SlotController>();
+        // Top down by height, whichever part lies above, so the run below this slot is walked in order.
+        Array.Sort(slotControllers, (x, y) => x.transform.position.y < y.transform.position.y ? 1 : -1);
 
         for (int i = 0; i < slotControllers.Length; i++)
         {

@@ -39,6 +39,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASwipeSendsTheWholeRunDownWhenPart2HasComeDownAbovePart1()
+		{
+			using (TestGame game = Round())
+			{
+				// Part2 follows Part1 down: after 5 s its last slots are on screen, above Part1's first.
+				game.Do("wait 5");
+				Put(game, 3, 10, TrashType.Paper, "Part2");
+				Put(game, 3, 11, TrashType.Paper, "Part2");
+				Put(game, 3, 2, TrashType.Metal);
+				string after = game.Do("flick " + Board + "Column3/Part2/Slot9 0 -200", "wait 0.5", "show");
+				Assert.Contains("Paper 2/10", after);
+				Assert.Matches(@"Column3/Part1/Slot2/TrashItem\(Clone\)  Metal  Idle", after);
+			}
+		}
+
+		[Fact]
 		public void ADroppedItemParksOnAFreeSlotAndSwapsWithAnother()
 		{
 			using (TestGame game = Round())

@@ -31,14 +31,14 @@ namespace Game.Tests
 			return "MainView/Game/GameView/Column" + column + "/Part1/Slot" + slot + "/TrashItem(Clone)";
 		}
 
-		// A pooled item of the type, put in a slot of Part1 as the column would.
-		internal static TrashItem Put(TestGame game, int column, int slot, TrashType type)
+		// A pooled item of the type, put in a slot of Part1 (or the part given) as the column would.
+		internal static TrashItem Put(TestGame game, int column, int slot, TrashType type, string part = "Part1")
 		{
 			Transform t = CacheManager.Instance.NextItem();
 			TrashItem item = t.GetComponent<TrashItem>();
 			item.configurate = TrashItemManager.Instance.GetConfigTrashItem(type);
 			item.configurate.score = GameSettings.Instance.GetItemScore(item.configurate.coins);
-			t.parent = game.Scene.Columns[column - 1].transform.Find("Part1/Slot" + slot);
+			t.parent = game.Scene.Columns[column - 1].transform.Find(part + "/Slot" + slot);
 			t.localPosition = Vector3.zero;
 			return item;
 		}
