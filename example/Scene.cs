@@ -127,7 +127,7 @@ namespace Example
 			return t;
 		}
 
-		static T View<T>(Transform parent, string name, string title, bool isTitle, bool isCoins, bool trasher) where T : Component
+		static T View<T>(Transform parent, string name, string title, bool isTitle, bool isCoins, bool figure) where T : Component
 		{
 			GameObject go = Off(Node(parent, name));
 			go.AddComponent<UIPanel>();
@@ -136,7 +136,7 @@ namespace Example
 			vs.title = title;
 			vs.isTitle = isTitle;
 			vs.isCoins = isCoins;
-			vs.trasherOn = trasher;
+			vs.trasherOn = figure;
 			return go.AddComponent<T>();
 		}
 
@@ -212,10 +212,10 @@ namespace Example
 			Node(m, "TutorialController").AddComponent<TutorialController>().tutorialPopup = Prefab("TutorialPopup");
 
 			UnityAdsController ads = Node(m, "UnityAdsController").AddComponent<UnityAdsController>();
-			ads.androidAppId = "trasher-ads";
+			ads.androidAppId = "game";
 			ads.testMode = true;
 
-			Node(m, "RateUsAlertManager").AddComponent<RateUsAlertManager>().androidId = "trasher.android";
+			Node(m, "RateUsAlertManager").AddComponent<RateUsAlertManager>().androidId = "game";
 			Node(m, "AnaliticsEventMenager").AddComponent<AnaliticsEventMenager>();
 			Node(m, "AchievementsController").AddComponent<AchievementsController>();
 			Node(m, "IAPAlertTrigger").AddComponent<IAPAlertTrigger>();

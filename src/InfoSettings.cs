@@ -22,11 +22,11 @@ public class InfoSettings
 	{
 		new DeveloperInfo("Version", string.Empty, "###VERSION###"),
 		new DeveloperInfo("Thanks for playing!", string.Empty, string.Empty),
-		new DeveloperInfo("Testing", "Trasher", "team"),
-		new DeveloperInfo("Music and sound", "Trasher", "team"),
-		new DeveloperInfo("Art and animation", "Trasher", "team"),
-		new DeveloperInfo("Programming", "Trasher", "team"),
-		new DeveloperInfo("Game design", "Trasher", "team"),
-		new DeveloperInfo("Producer", "Trasher", "team")
+		new DeveloperInfo("Testing", "The", "team"),
+		new DeveloperInfo("Music and sound", "The", "team"),
+		new DeveloperInfo("Art and animation", "The", "team"),
+		new DeveloperInfo("Programming", "The", "team"),
+		new DeveloperInfo("Game design", "The", "team"),
+		new DeveloperInfo("Producer", "The", "team")
 	};
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (Unity 4.6): not the engine, a small replacement that lets the game run.
-// PlayerPrefs kept in a JSON file: path from env TRASHER_PREFS, else prefs.txt beside the program.
+// PlayerPrefs kept in a JSON file: path from env GAME_PREFS, else prefs.txt beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +27,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string p = Environment.GetEnvironmentVariable("TRASHER_PREFS");
+				string p = Environment.GetEnvironmentVariable("GAME_PREFS");
 				return string.IsNullOrEmpty(p) ? Path.Combine(AppContext.BaseDirectory, "prefs.txt") : p;
 			}
 		}

@@ -34,7 +34,7 @@ namespace Game.Tests
 				Assert.DoesNotContain("Like the game", Round(game, "tap Replay", 15));
 				Assert.Contains("Like the game", Round(game, "tap Replay", 14));
 
-				Assert.Contains("[Native] open the store review page of trasher.android", game.Do("alert positive", "show"));
+				Assert.Contains("[Native] open the store review page of game", game.Do("alert positive", "show"));
 				Assert.DoesNotContain("Like the game", Round(game, "tap Replay", 24));
 			}
 		}

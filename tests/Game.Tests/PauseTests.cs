@@ -144,7 +144,7 @@ namespace Game.Tests
 				Sort(game, 8, 3);
 				Assert.Contains("SaveMePopup(Clone)/Text = Carry on with full lives?", game.Do("show"));
 				string unpaid = game.Do("tap SaveMePopup(Clone)/Yes", "wait 2", "show");
-				Assert.Contains("[Store] purchase trasher.livesave: failed", unpaid);
+				Assert.Contains("[Store] purchase extras.livesave: failed", unpaid);
 				Assert.Contains("view: Game/GameOverView", unpaid);
 
 				game.Do("tap Replay", "wait 1");

@@ -91,7 +91,7 @@ namespace Game.Tests
 		{
 			return new Product
 			{
-				sku = "noads", qty = 1, type = "noads", externalPrice = new ExternalPrice { sku = "trasher.noads", quantity = 2.49f },
+				sku = "noads", qty = 1, type = "noads", externalPrice = new ExternalPrice { sku = "extras.noads", quantity = 2.49f },
 				price_currency = "EUR", items = new[] { new Item { sku = "coin", quantity = 500 } }, title = "No \"Ads\"", categories = { "noads" }
 			};
 		}
@@ -115,7 +115,7 @@ namespace Game.Tests
 			noAds.qty = 0;
 			noAds.price_currency = "";
 			noAds.externalPrice.quantity = 2.99f;
-			Product coins = new Product { sku = "coins_tier1", externalPrice = new ExternalPrice { sku = "trasher.coins.tier1", quantity = 0.99f } };
+			Product coins = new Product { sku = "coins_tier1", externalPrice = new ExternalPrice { sku = "coins.tier1", quantity = 0.99f } };
 			back.SetProducts(new[] { noAds, coins });
 			Assert.True(back.IsProductBought("noads"));
 			Assert.Equal("EUR", back.GetBySKU("noads").price_currency);
@@ -142,14 +142,14 @@ namespace Game.Tests
 				Send<ShopResponse>(NetworkController.BASE_URL + "shop", req, answers);
 				ShopResponse shop = (ShopResponse)answers.Single();
 				Assert.Equal(new[] { 200, 2, 5 }, new[] { shop.code, shop.time, shop.products.Length });
-				Assert.Equal("trasher.noads", shop.products.Single(p => p.sku == "noads").externalPrice.sku);
+				Assert.Equal("extras.noads", shop.products.Single(p => p.sku == "noads").externalPrice.sku);
 
 				req = NetworkController.Instance.CreateRequest();
-				req.AddField("signedData", "{\"productId\":\"trasher.noads\"}");
+				req.AddField("signedData", "{\"productId\":\"extras.noads\"}");
 				req.AddField("signature", "signed");
 				Send<ShopPurchaseResponse>(NetworkController.BASE_URL + "shop/google/validate", req, answers);
 				ShopPurchaseResponse bought = (ShopPurchaseResponse)answers[1];
-				Assert.Equal("200 noads trasher.noads", bought.code + " " + bought.sku + " " + bought.externalSku);
+				Assert.Equal("200 noads extras.noads", bought.code + " " + bought.sku + " " + bought.externalSku);
 
 				Send<ShopPurchaseResponse>(NetworkController.BASE_URL + "shop/google/validate", NetworkController.Instance.CreateRequest(), answers);
 				Assert.Equal("400 Bad Request", answers[2]);

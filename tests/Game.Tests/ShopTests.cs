@@ -23,14 +23,14 @@ namespace Game.Tests
 
 				string paying = game.Do("tap #1", "show");
 				Assert.Contains("popups: BlockerPopup(Clone)", paying);
-				Assert.Contains("[Store] purchase trasher.coins.tier1: the store asks for payment", paying);
+				Assert.Contains("[Store] purchase coins.tier1: the store asks for payment", paying);
 				string failed = game.Do("wait 1", "show");
 				Assert.Contains("failed, the user has not paid", failed);
 				Assert.Contains("popups: none", failed);
 				Assert.Contains("MainView/Menu/Coins = 0", failed);
 				Assert.DoesNotContain("IAP_MADE", failed);
 
-				Assert.Contains("[Store] queryInventory trasher.coins.tier1", game.Do("tap Restore", "wait 1", "show"));
+				Assert.Contains("[Store] queryInventory coins.tier1", game.Do("tap Restore", "wait 1", "show"));
 			}
 		}
 
@@ -39,7 +39,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				string cached = "{\"lastUpdate\":2,\"products\":[{\"sku\":\"coins_tier1\",\"type\":\"coins\",\"externalPrice\":{\"sku\":\"trasher.coins.tier1\",\"quantity\":0.99},\"items\":[{\"sku\":\"coin\",\"quantity\":500}],\"title\":\"Old pack\"}]}";
+				string cached = "{\"lastUpdate\":2,\"products\":[{\"sku\":\"coins_tier1\",\"type\":\"coins\",\"externalPrice\":{\"sku\":\"coins.tier1\",\"quantity\":0.99},\"items\":[{\"sku\":\"coin\",\"quantity\":500}],\"title\":\"Old pack\"}]}";
 				PlayerPrefs.SetString("external_inventory_cached", cached);
 				game.Restart();
 				string kept = game.Do("wait 1", "tap ShopButton", "wait 1", "show");
@@ -66,7 +66,7 @@ namespace Game.Tests
 				GoogleIAB.PayNextPurchase();
 				string coins = game.Do("tap #1", "wait 1", "show");
 				Assert.Contains("[Network] shop/google/validate: code 200", coins);
-				Assert.Contains("[Store] consume trasher.coins.tier1: done", coins);
+				Assert.Contains("[Store] consume coins.tier1: done", coins);
 				Assert.Contains("InfoPopup(Clone)/CoinsCount = 500", coins);
 				Assert.Contains("MainView/Menu/Coins = 500", coins);
 				Assert.Contains("logEvent 1.FIRST_IAP_MADE {IAP_Name=coins_tier1, IAPPurchasesMade=1", coins);

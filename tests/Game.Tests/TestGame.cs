@@ -17,12 +17,12 @@ namespace Game.Tests
 		public Scene Scene;
 		public Player Player;
 		readonly StringWriter output = new StringWriter();
-		readonly string prefs = Path.Combine(Path.GetTempPath(), "trasher-test-" + Guid.NewGuid().ToString("N") + ".json");
+		readonly string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".json");
 
 		// A new player, or one who has seen the tutorials already.
 		public TestGame(bool tutorials = false)
 		{
-			Environment.SetEnvironmentVariable("TRASHER_PREFS", prefs);
+			Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
 			NetworkController.BASE_URL = GameServer.Start();
 			Start(() => { if (!tutorials) new[] { "IsPlayLearnToPlay", "IsPlayHeapTutorial", "IsPlayToxicTutorial", "IsPlayBinTutorial" }.ToList().ForEach(k => PlayerPrefs.SetInt(k, 0)); });
 		}
