@@ -60,6 +60,17 @@ public class TutorialController : MonoBehaviour
 		}
 	}
 
+	// A bin for the bin tutorial, a toxic or a heap piece for theirs, an ordinary piece for learn-to-play.
+	static bool IsKind(BaseItem item, TutorialPopups kind)
+	{
+		TrashItem trash = item as TrashItem;
+		if (trash == null || kind == TutorialPopups.BinFull)
+			return trash == null;
+		if (kind == TutorialPopups.ToxicItem || kind == TutorialPopups.HeapItem)
+			return trash.TypeOfTrash == (kind == TutorialPopups.ToxicItem ? TrashType.Toxic : TrashType.Heap);
+		return trash.TypeOfTrash != TrashType.Toxic && trash.TypeOfTrash != TrashType.Heap;
+	}
+
 	static void Done(TutorialPopups kind)
 	{
 		switch (kind)
@@ -78,9 +89,10 @@ public class TutorialController : MonoBehaviour
 			Transform target = waiting[i];
 			if (target == null)
 				continue;
-			// A target that went back to the pool, was picked up or is done with is dropped.
+			// A target that went back to the pool, came out of it as another kind, was picked up or is done
+			// with is dropped.
 			BaseItem item = target.GetComponent<BaseItem>();
-			if (!target.gameObject.activeInHierarchy || item == null || item.CurrentState != ItemState.Idle || !IsWanted((TutorialPopups)i))
+			if (!target.gameObject.activeInHierarchy || item == null || item.CurrentState != ItemState.Idle || !IsWanted((TutorialPopups)i) || !IsKind(item, (TutorialPopups)i))
 			{
 				waiting[i] = null;
 				continue;

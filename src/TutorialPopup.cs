@@ -192,6 +192,7 @@ public class TutorialPopup : Popup
         cloneTarget.GetComponent<TrashItem>().configurate = target.GetComponent<TrashItem>().configurate;
         targetParent = target.parent;
         cloneTarget.GetComponent<TrashItem>().CurrentState = ItemState.Idle;
+        toxicItem.gameObject.GetComponent<UIEventTrigger>().onClick.Clear();
         toxicItem.gameObject.GetComponent<UIEventTrigger>().onClick.Add(new EventDelegate(new EventDelegate.Callback(TapToToxicHeap)));
         toxicItem.gameObject.GetComponent<DragDropItem>().onDragStart.Add(new EventDelegate(new EventDelegate.Callback(DragTrasItemStart)));
         // Disabling the TrashItem component keeps the clone from running its own item behaviour

@@ -26,9 +26,9 @@ namespace Game.Tests
 				try
 				{
 					MusicManager.Singleton.Volume = 0.2f;
-					Assert.Matches(@"music Music_\w+ \(loop\) at 0.2\n", game.Do("show"));
+					Assert.Matches(@"music Music_\w+ \(loop\) at 0.2[,\n]", game.Do("show"));
 					MusicManager.Singleton.Volume = 3f;
-					Assert.Matches(@"music Music_\w+ \(loop\)\n", game.Do("show"));
+					Assert.Matches(@"music Music_\w+ \(loop\)[,\n]", game.Do("show"));
 				}
 				finally
 				{

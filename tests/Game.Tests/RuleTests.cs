@@ -260,6 +260,8 @@ namespace Game.Tests
 				TrashItem[] above = game.Scene.Columns.SelectMany(c => c.GetComponentsInChildren<TrashItem>())
 					.Where(i => i.transform.position.y > 1.05f).OrderBy(i => i.transform.position.y).ToArray();
 				TrashItem gone = above[0], target = above[1];
+				gone.configurate = TrashItemManager.Instance.GetConfigTrashItem(TrashType.Toxic);
+				target.configurate = TrashItemManager.Instance.GetConfigTrashItem(TrashType.Heap);
 				TutorialController.Instance.ToxicTutorial(gone.transform);
 				TutorialController.Instance.HeapTutorial(target.transform);
 				gone.gameObject.SetActive(false); // back to the pool, and out again as another item

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -67,20 +68,32 @@ namespace Game.Tests
 			{
 				bool toxic = kind == "Toxic";
 				Only(toxic ? "IsPlayToxicTutorial" : "IsPlayHeapTutorial");
-				Seed(6);
+				Seed(3);
 				if (toxic)
 					TrashItemManager.Instance.isMakeToxic = true;
 				else
 					TrashItemManager.Instance.isMakeHeap = true;
-				game.Do("tap Play");
-				Assert.Contains("TutorialPopup(Clone)/TrashItem(Clone)(Clone)  " + kind + "  Idle", WaitForTutorial(game));
+				game.Do("tap Play", "wait 1");
+				// Replays put the recorded piece back in the pool and hand it out again as whatever comes:
+				// no tutorial shows on it, and the next piece of the kind gets it.
+				game.Do("tap Pause", "tap Replay", "wait 1", "tap Pause", "tap Replay", "wait 8");
+				Assert.Null(PopupStack.CurrentPopup);
+				if (toxic)
+					TrashItemManager.Instance.isMakeToxic = true;
+				else
+					TrashItemManager.Instance.isMakeHeap = true;
+				game.Do("tap Pause", "tap Replay");
+				string shown = WaitForTutorial(game);
+				Assert.Contains("TutorialPopup(Clone)/TrashItem(Clone)(Clone)  " + kind + "  Idle", shown);
+				int coins = int.Parse(Regex.Match(shown, @"GameView/Coins = (\d+)").Groups[1].Value);
 
 				string tapped = game.Do("tap TutorialPopup(Clone)/TrashItem(Clone)(Clone)", "show");
 				Assert.Contains("popups: none", tapped);
-				Assert.Contains(toxic ? "Toxic_tap" : "Heap_tap", tapped);
+				Assert.Single(Regex.Matches(tapped, toxic ? "Toxic_tap" : "Heap_tap"));
 				string after = game.Do("wait 1", "show");
 				Assert.DoesNotContain("  " + kind + "  ", after);
-				Assert.Contains(toxic ? "GameView/Coins = 5" : "GameView/Coins = 0", after);
+				Assert.Contains("GameView/Coins = " + (coins + (toxic ? 5 : 0)), after);
+				Assert.Equal(toxic ? 1 : 0, AchievementsManager.Instance.GetParameterValue(AchievementParameters.BATTERIES));
 				Assert.Equal(GameState.Play, game.Scene.Controller.currentStateGame);
 
 				game.Restart();
