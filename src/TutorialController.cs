@@ -64,11 +64,13 @@ public class TutorialController : MonoBehaviour
 	static bool IsKind(BaseItem item, TutorialPopups kind)
 	{
 		TrashItem trash = item as TrashItem;
-		if (trash == null || kind == TutorialPopups.BinFull)
-			return trash == null;
-		if (kind == TutorialPopups.ToxicItem || kind == TutorialPopups.HeapItem)
-			return trash.TypeOfTrash == (kind == TutorialPopups.ToxicItem ? TrashType.Toxic : TrashType.Heap);
-		return trash.TypeOfTrash != TrashType.Toxic && trash.TypeOfTrash != TrashType.Heap;
+		switch (kind)
+		{
+			case TutorialPopups.LearnToPlay: return trash != null && trash.TypeOfTrash != TrashType.Toxic && trash.TypeOfTrash != TrashType.Heap;
+			case TutorialPopups.ToxicItem: return trash != null && trash.TypeOfTrash == TrashType.Toxic;
+			case TutorialPopups.HeapItem: return trash != null && trash.TypeOfTrash == TrashType.Heap;
+			default: return trash == null;
+		}
 	}
 
 	static void Done(TutorialPopups kind)
