@@ -65,6 +65,9 @@ public class AnaliticsEventMenager : MonoBehaviour {
         ParametrProcessor.SessionDurationMin = Convert.ToInt32((DateTime.Now - startGameTime).TotalMinutes);
         ParametrProcessor.GamesPlayed = PlayerInfo.Instance.GamesPlayed;
         ParametrProcessor.IAPPurchasesMade = PlayerPrefsExt.GetInt("IAPPurchasesMade");
+        // The stored total does not hold this session yet: it is added after the event.
+        ParametrProcessor.TotalGameTimeMin = PlayerInfo.Instance.TotalTimeInGame + ParametrProcessor.SessionDurationMin;
+        ParametrProcessor.UserTotalCoinsEarned = PlayerInfo.Instance.BalanceInGames;
 
 
         ParametrProcessor.UserCurrentCoins = PlayerInfo.Instance.Balance;

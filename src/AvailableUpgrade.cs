@@ -142,7 +142,7 @@ public class AvailableUpgrade : MonoBehaviour {
 		System.Collections.Generic.List<UpdatePopUpShowTable> list = GameSettings.Instance.updatePopUpShowTable;
 		
 		int currentValue = list [0].repeat;
-		int i = 1;
+		int i = Mathf.Min (1, list.Count - 1);
 
 		while (countGame > currentValue) 
 		{

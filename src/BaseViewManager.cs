@@ -30,6 +30,8 @@ public class BaseViewManager : MonoBehaviour
         DisableViews();
         previousView = null;
         currentView = null;
+        // A fade cut short by the disable never finishes; the next enable must still show a view.
+        IsViewChanging = false;
     }
 
     protected virtual GameObject GetSubView(Enum subView)

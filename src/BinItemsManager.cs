@@ -60,13 +60,13 @@ public class BinItemsManager
 	}
 
 	/// <summary>
-	/// The last owned bin of this type gives the main capacity; with none owned the index is -1 and
+	/// The first owned bin of this type is the main one and gives the main capacity; with none owned
 	/// this throws.
 	/// </summary>
 	public int GetMainBinCapacity(TrashType typeOfTrash)
 	{
 		var res = availableBinItems.FindAll(i => i.typeOfTrash == typeOfTrash);
-		return res[res.Count - 1].capacity;
+		return res[0].capacity;
 	}
 
 	/// <summary>

@@ -214,7 +214,7 @@ public class ColumnController : MonoBehaviour
 
 		// The duration is randomised within +/- stepSpeed of value and then padded by any active
 		// error slowdown.
-		float durationCounts = UnityEngine.Random.Range (value - stepGameplay, value + stepGameplay + 1) + speedError;
+		float durationCounts = UnityEngine.Random.Range (value - stepGameplay, value + stepGameplay) + speedError;
 		// Equal whole-second durations mean both parts share it; otherwise the first keeps half,
 		// matching its half-length path.
 		if ((int)firstTween.duration == (int)secondTween.duration) {
@@ -253,12 +253,12 @@ public class ColumnController : MonoBehaviour
 	//Change value every second until track speed does not reach the previous
 	IEnumerator ReturnSpeed ()
 	{
-		// Takes back one second each second; a fractional value goes below zero and takes back
-		// slightly more than it added.
+		// Takes back one second each second, and the fraction of a second that is left last.
 		while (speedError > 0.0f) {
 			yield return new WaitForSeconds (1); 
-			speedError -= 1;
-			ChangeSpeedColumn (duration -= 1);
+			float step = Mathf.Min (1, speedError);
+			speedError -= step;
+			ChangeSpeedColumn (duration -= step);
 		}
 	}
 

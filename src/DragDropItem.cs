@@ -247,8 +247,11 @@ public class DragDropItem : UIDragDropItem {
 			//если опустили ниже, то для heap переходим в состояние SlideHeap
 			}else if(itemsInHeap.size > 0){
 				// With a heap attached, a sideways move ends the drag at once and flings the stack
-				// into the bin rather than letting it move freely.
+				// into the bin rather than letting it move freely; the end handler skips a slide, so
+				// depth and scale come down here.
 				ResetDrag();
+				ChangeDepth(false);
+				ChangeLocalScale(false);
 				GoTrashItemToBin(gameObject);
 					
 			//если не heap и опустили ниже Slate к <ItemState> ItemState.Drag
@@ -753,12 +756,12 @@ public class DragDropItem : UIDragDropItem {
 		foreach (SlotController s in sc) {
 			TrashItem it = s.GetComponentInChildren<TrashItem>();
 			
-			// Collection stops at the first slot holding a different type; that item becomes the
-			// boundary where the stack is released.
+			// Collection stops at the first slot holding a different type or no trash; that item, or
+			// the slot, becomes the boundary where the stack is released.
 			if (it != null && it.TypeOfTrash == mItem.TypeOfTrash)
 				itemsForHeap.Add (it);
 			else {
-				cancelTrasItem = it.transform;
+				cancelTrasItem = it != null ? it.transform : s.transform;
 				break;
 			}
 		}

@@ -220,6 +220,7 @@ public class GameController : MonoBehaviour {
 
         Coins = PlayerInfo.Instance.Balance;
         GameCoins = 0;
+        savedGameCoins = 0;
         Score = 0;
 
         cathTrash = 0;
@@ -345,7 +346,8 @@ public class GameController : MonoBehaviour {
         }
 
         // The best score argument is -1 when the session did not beat it.
-        PlayerInfo.Instance.SetData(Coins, PlayerInfo.Instance.BalanceInGames + GameCoins, Score, Score > PlayerInfo.Instance.BestScore ? Score : -1, GameCoins);
+        PlayerInfo.Instance.SetData(Coins, PlayerInfo.Instance.BalanceInGames + GameCoins - savedGameCoins, Score, Score > PlayerInfo.Instance.BestScore ? Score : -1, GameCoins);
+        savedGameCoins = GameCoins;
     }
 
     /// <summary>
@@ -437,6 +439,7 @@ public class GameController : MonoBehaviour {
     private int batteryTaps;
     private bool gameEndWithToxic;
     private int heapTaps;
+    private int savedGameCoins;                               //GameCoins already added to BalanceInGames
 
     private int countOfLevev;                               //синхрониировать всегода начинать с одно поолжения нулябрь
 
@@ -540,9 +543,9 @@ public class GameController : MonoBehaviour {
         }
         else 
         {
-            // While the label is still animating, a second gain shows that gain plus the first
-            // one, e.g. +10 then +5 reads "+15". oldScore is not updated here.
-            addedScore.text = "+" + (score + oldScore);
+            // While the label is still animating, each gain adds to the total shown, e.g. +10, +5
+            // then +5 reads "+20".
+            addedScore.text = "+" + (oldScore += score);
         }
     }
 

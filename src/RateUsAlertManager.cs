@@ -42,7 +42,7 @@ public class RateUsAlertManager : MonoBehaviour {
 			                              true,
 			                              null);
 
-				PlayerPrefsExt.DeleteKey(_lastTimeAskedKey);
+				PlayerPrefsExt.SetString(_lastTimeAskedKey, UnixTimestampFromDateTime (DateTime.Now).ToString());
 				PlayerPrefsExt.Save();
 			}
 		}

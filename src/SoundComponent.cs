@@ -53,10 +53,11 @@ public class SoundComponent : MonoBehaviour
 
     private void IM_PlayDelay()
     {
-        // With a random list, each play replaces the sound, dropping the volume set in Awake.
+        // With a random list, each play replaces the sound, at the volume set in the inspector.
         if (soundsForRandomPlay.Length > 0)
         {
             _sound = new global::Audio.Sound(soundsForRandomPlay[UnityEngine.Random.Range(0, soundsForRandomPlay.Length)]);
+            _sound.Volume = volume;
         }
         SoundManager.Singleton.PlaySound(_sound);
         // The wait adds the base clip length even when a random clip was played instead.

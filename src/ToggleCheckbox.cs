@@ -63,7 +63,10 @@ public class ToggleCheckbox : MonoBehaviour {
 				Color color = checkSprite.color;
 				color.a = mChecked ? 1f : 0f;
 				TweenColor.Begin (checkSprite.gameObject, 0.2f, color);
-				color = uncheckSprite.color;
+			}
+			if (uncheckSprite != null)
+			{
+				Color color = uncheckSprite.color;
 				color.a = !mChecked ? 1f : 0f;
 				TweenColor.Begin (uncheckSprite.gameObject, 0.2f, color);
 			}

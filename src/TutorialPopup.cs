@@ -92,7 +92,7 @@ public class TutorialPopup : Popup
                     HeapTutorial(tr);
                 }
             }
-            else if (currentTutorial == TutorialPopups.HeapItem)
+            else if (currentTutorial == TutorialPopups.SlideGrab)
             {
                 TrashItem tr = cloneTarget.GetComponent<TrashItem>();
                 if (tr != null)
@@ -172,6 +172,8 @@ public class TutorialPopup : Popup
     {
 		cloneTarget.GetComponent<DragDropItem>().onDragStart.Clear();
 		cloneTarget.GetComponent<DragDropItem>().Parent = targetParent;
+		// A toxic or heap tutorial switched the copy's item off while it was only a prop.
+		cloneTarget.GetComponent<TrashItem>().enabled = true;
         cloneTarget.GetComponent<UIEventTrigger>().onClick.Clear();
         cloneTarget.GetComponent<UIEventTrigger>().onClick.Add(new EventDelegate(new EventDelegate.Callback(cloneTarget.GetComponent<TrashItem>().OnClickEvent)));         
         target.GetComponent<UIEventTrigger>().onClick.Clear();
@@ -253,6 +255,11 @@ public class TutorialPopup : Popup
 
     public void ClosePopupWithResume()
     {
+        // The learn-to-play item sits under the popup and would go with it.
+        if (targetParent != null)
+        {
+            target.parent = targetParent;
+        }
         PopupStack.Instance.ClosePopup ();
         GameController.Instance.ResumeGame(0.5f);
     }

@@ -146,6 +146,13 @@ namespace Game.Tests
 				Assert.Contains("[Checkbox] Vibration off", off);
 				Assert.Equal("Vibration", ToggleCheckbox.current.name);
 				Assert.Contains("= checkbox_on", game.Do("tap Vibration", "wait 1", "show"));
+				// A checkbox with no sprite for off still tells its receiver.
+				ToggleCheckbox vibration = game.Find<ToggleCheckbox>("Vibration");
+				UISprite uncheck = vibration.uncheckSprite;
+				vibration.uncheckSprite = null;
+				game.Do("tap Vibration", "wait 1");
+				Assert.Equal("[Checkbox] Vibration off", Engine.Logged.Last());
+				vibration.uncheckSprite = uncheck;
 				Assert.False(GameSettings.Instance.GetBoolOption(GameSettings.Options.MUSIC_MUTE) || GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
 
 				string board = game.Do("tap Back", "wait 1", "tap Play", "wait 1", "show");

@@ -98,9 +98,11 @@ namespace Game.Tests
 				start.SetValue(analytics, DateTime.Now.AddMinutes(-3));
 				game.Do("pause");
 				start.SetValue(analytics, DateTime.Now.AddMinutes(-10));
+				PlayerInfo.Instance.BalanceInGames = 40;
 				string first = game.Do("resume", "quit", "show");
 				Assert.Equal(3, PlayerInfo.Instance.TotalTimeInGame);
-				Assert.Contains("logEvent FIRST_EXIT_GAME {SessionDurationMin=0, IAPPurchasesMade=0", first);
+				Assert.Contains("logEvent FIRST_EXIT_GAME {SessionDurationMin=0, IAPPurchasesMade=0, UserTotalCoinsEarned=40,", first);
+				Assert.Contains("TotalGameTimeMin=3,", first);
 				Assert.Contains("AchievementsTotal=0}", first);
 				Assert.Contains("[Flurry] endTimedEvent FIRST_EXIT_GAME", first);
 				Assert.Contains("[Flurry] onEndSession", first);

@@ -50,6 +50,10 @@ namespace Game.Tests
 				Assert.Contains("view: Menu/StartView", shownAchievements);
 				Assert.Contains("[Social] achievements", shownAchievements);
 				Assert.Contains("[Social] leaderboards", game.Do("tap LeaderboardsButton", "wait 1", "tap ShowLeaderboard", "wait 1", "show"));
+
+				// Play tapped while a view still fades in: the menu is left mid-fade and shows its start view again.
+				game.Do("tap OptionsButton", "tap Play", "wait 1", "tap Pause", "tap Menu", "wait 1");
+				Assert.Contains("view: Menu/StartView\n", game.Do("show"));
 			}
 		}
 

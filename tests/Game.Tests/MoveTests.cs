@@ -35,6 +35,12 @@ namespace Game.Tests
 				Assert.Matches(@"Column2/Part1/Slot7/TrashItem\(Clone\)  Paper  Idle", after);
 				Assert.Matches(@"Column3/Part1/Slot7/TrashItem\(Clone\)  Metal  Idle", after);
 				Assert.Contains("GameView/Lives = 3", after);
+
+				// Dragged above a slot that holds only a tapped battery's effect, a piece moves on its own.
+				Put(game, 5, 4, TrashType.Plastic);
+				Put(game, 5, 6, TrashType.Toxic);
+				string beside = game.Do("tap " + At(5, 6), "drag " + At(5, 4) + " " + Board + "Column5/Part1/Slot5", "wait 0.2", "show");
+				Assert.Matches(@"Column5/Part1/Slot5/TrashItem\(Clone\)  Plastic  Idle", beside);
 			}
 		}
 

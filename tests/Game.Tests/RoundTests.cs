@@ -71,7 +71,8 @@ namespace Game.Tests
 				Assert.Contains("red alert", sorted);
 				Assert.Contains("Food 1/10", sorted);
 				// The paper rides its column down into the paper bin.
-				Assert.Contains("Paper 1/10", game.Do("wait 2", "show"));
+				// The app sent to the background saves the round once more.
+				Assert.Contains("Paper 1/10", game.Do("wait 2", "pause", "resume", "show"));
 
 				Put(game, 1, 6, TrashType.Metal);
 				Put(game, 2, 6, TrashType.Metal);
@@ -82,6 +83,7 @@ namespace Game.Tests
 				Assert.Contains("GameOverView/Coins = 2", over);
 				Assert.Contains("GameOverView/Balance = 2", over);
 				Assert.Contains("NewRecord/Text = New record!", over);
+				Assert.Equal(2, PlayerInfo.Instance.BalanceInGames);
 
 				string again = game.Do("tap Replay", "show");
 				Assert.Contains("GameView/Score = 0", again);
@@ -130,6 +132,13 @@ namespace Game.Tests
 				Assert.Equal(lap + 4, Lap(game, 1), 3);
 				game.Do("wait 5");
 				Assert.Equal(lap, Lap(game, 1), 3);
+
+				// A slowdown of a second and a half is all taken back, and the next one counts.
+				Messenger.Broadcast("ErrorSpeed", 1.5f);
+				game.Do("wait 2.5");
+				Assert.Equal(lap, Lap(game, 1), 3);
+				Messenger.Broadcast("ErrorSpeed", 1.5f);
+				Assert.Equal(lap + 1.5f, Lap(game, 1), 3);
 			}
 		}
 	}

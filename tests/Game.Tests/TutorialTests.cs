@@ -59,6 +59,40 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void AGameOverWhileTheFirstTutorialIsOpenKeepsItsPiece()
+		{
+			using (TestGame game = new TestGame(true))
+			{
+				Seed(1);
+				game.Do("tap Play");
+				WaitForTutorial(game);
+				Transform piece = game.Find<Transform>("TutorialPopup(Clone)/TrashItem(Clone)");
+				game.Scene.Controller.GameOver(true, 0.5f);
+				game.Do("wait 1");
+				Assert.Null(PopupStack.CurrentPopup);
+				// It went back to its slot, and the round's end put it in the pool with the others.
+				Assert.True(piece != null && piece.parent == CacheManager.Instance.transform);
+			}
+		}
+
+		[Fact]
+		public void TheToxicTutorialsCopyDraggedAwayIsALiveItem()
+		{
+			using (TestGame game = new TestGame(true))
+			{
+				Only("IsPlayToxicTutorial");
+				Seed(3);
+				TrashItemManager.Instance.isMakeToxic = true;
+				game.Do("tap Play");
+				WaitForTutorial(game);
+				TrashItem copy = game.Find<TrashItem>("TutorialPopup(Clone)/TrashItem(Clone)(Clone)");
+				Assert.Contains("popups: none", game.Do("drag TutorialPopup(Clone)/TrashItem(Clone)(Clone) MainView/Game/GameView/Score", "wait 1", "show"));
+				Assert.NotNull(copy.transform.parent.GetComponent<SlotController>());
+				Assert.True(copy.enabled);
+			}
+		}
+
 		[Theory]
 		[InlineData("Toxic")]
 		[InlineData("Heap")]

@@ -34,7 +34,7 @@ namespace Game.Tests
 				Assert.Contains(Rows + "12bins/Price/Text = 250", bin);
 				Assert.Contains("UnlockItemPopup(Clone)/Title = New bin!", bin);
 				Assert.Contains("UnlockItemPopup(Clone)/Score = 15", bin);
-				Assert.Contains("UnlockItemPopup(Clone)/PlusCapacity = +3", bin);
+				Assert.Contains("UnlockItemPopup(Clone)/PlusCapacity = +5", bin);
 				Assert.Contains("UPGRADE_MADE {UpgradeName=bin_food_02, UpgradePreviouslyMade=False, UpgradesMade=1, UserCurrentCoins=900", bin);
 				Assert.Equal(2, AchievementsManager.Instance.GetParameterValue(AchievementParameters.BinLevel));
 				Assert.Equal(1, AchievementsManager.Instance.GetParameterValue(AchievementParameters.BinUpgrades));
@@ -125,6 +125,11 @@ namespace Game.Tests
 				string popup = game.Do("tap Replay", "wait 45", "show");
 				Assert.Contains("UpgradePopup(Clone)/Upgrade(Clone)/Badge = 10", popup);
 				Assert.Contains("view: Menu/UpgradeView", game.Do("tap UpgradePopup(Clone)/Upgrade(Clone)", "wait 1", "show"));
+
+				// A table of one repeat comes every 3 refreshes: 3, 6, 9...
+				GameSettings.Instance.updatePopUpShowTable.RemoveRange(1, 2);
+				PlayerPrefs.SetInt("CountGame", 5);
+				Assert.Contains("UpgradePopup(Clone)/Upgrade(Clone)/Badge = 10", game.Do("tap Back", "wait 1", "tap Play", "wait 45", "show"));
 			}
 		}
 	}
