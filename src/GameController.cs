@@ -176,18 +176,18 @@ public class GameController : MonoBehaviour {
 
     #region Events
 
-    private void AddCoins(int coinst)
+    private void AddCoins(int coins)
     {
-        Coins += coinst;
-        GameCoins += coinst;
-        AchievementsManager.Instance.IncrementParameterValue(AchievementParameters.COINS, coinst);
+        Coins += coins;
+        GameCoins += coins;
+        AchievementsManager.Instance.IncrementParameterValue(AchievementParameters.COINS, coins);
         ShowHUDScore();
     }
 
-    private void AddScore(int scoret)
+    private void AddScore(int score)
     {
-        Score += scoret;
-        ShowAddedScore(scoret);
+        Score += score;
+        ShowAddedScore(score);
         ShowHUDScore();
     }
 

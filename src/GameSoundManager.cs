@@ -13,7 +13,7 @@ public class GameSoundManager : MonoBehaviour {
     }
 
 	public List<ListAudioClip> newListd = new List<ListAudioClip>(0);
-	Dictionary<string,global::Audio.Sound> test = new Dictionary<string, global::Audio.Sound>();
+	Dictionary<string,global::Audio.Sound> sounds = new Dictionary<string, global::Audio.Sound>();
     BetterList<int> binItemOn = new BetterList<int>();
     
     private GameObject binSoundFull = null;
@@ -63,7 +63,7 @@ public class GameSoundManager : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < newListd.Count; i++) {
 			// Duplicate keys throw here and stop loading the remaining clips.
-			test.Add(newListd[i].KeyCode, new Sound(newListd[i].audioClip));
+			sounds.Add(newListd[i].KeyCode, new Sound(newListd[i].audioClip));
 		}
 		SoundManager.Singleton.Initialize();
 	}
@@ -74,8 +74,8 @@ public class GameSoundManager : MonoBehaviour {
 	}
 
 	protected void PlaySound(string audClip, bool isLoop){
-		if (audClip != null && test.ContainsKey (audClip)) {
-			Sound sound = test[audClip];
+		if (audClip != null && sounds.ContainsKey (audClip)) {
+			Sound sound = sounds[audClip];
 			// Entries are shared, so the loop flag set here persists on the stored sound for later
 			// plays.
 			sound.Loop = isLoop;		
@@ -91,9 +91,9 @@ public class GameSoundManager : MonoBehaviour {
     {
         if (binSoundFull == null && binItemOn.size == 0 && percent != 0f)
         {
-            if (audClip != null && test.ContainsKey(audClip))
+            if (audClip != null && sounds.ContainsKey(audClip))
             {
-                global::Audio.Sound sound = test[audClip];
+                global::Audio.Sound sound = sounds[audClip];
                 sound.Loop = isLoop;
                 // Started without auto-destroy so it lasts until the holder count drops to zero.
                 binSoundFull = SoundManager.Singleton.PlaySound(sound, sound.AudioClip.length, false);

@@ -32,15 +32,15 @@ public class RateUsAlertActivator : MonoBehaviour {
 	/// </summary>
 	int NextShow(int currentGame)
 	{
-		int [] aux = new int[2] {GameSettings.Instance.showRateUsAfterGame, GameSettings.Instance.showRateUsGap};
-		int next = aux [0];
+		int [] gaps = new int[2] {GameSettings.Instance.showRateUsAfterGame, GameSettings.Instance.showRateUsGap};
+		int next = gaps [0];
 		int change = 1;
 		
 		while(currentGame > next)
 		{
-			next += aux[change];
+			next += gaps[change];
 			change++;
-			if(change >= aux.Length - 1) { change = aux.Length -1;}
+			if(change >= gaps.Length - 1) { change = gaps.Length -1;}
 		}
 		
 		return next;

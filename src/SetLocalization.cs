@@ -16,7 +16,7 @@ public class SetLocalization : MonoBehaviour {
 
     public List<ListLocalizationFiles> localizationList;
 
-    private int i;
+    private int languageIndex;
 
     private readonly Dictionary<SystemLanguage, string> systemLanguages;
 
@@ -49,7 +49,7 @@ public class SetLocalization : MonoBehaviour {
 
     private void SetLocaliz (string lang) {
         Localization.language = lang;
-        i = localizationList.FindIndex (l => l.localizationFile.name == lang);
+        languageIndex = localizationList.FindIndex (l => l.localizationFile.name == lang);
         PlayerPrefsExt.SetString ("CurrentLanguage", lang);
         PlayerPrefsExt.Save ();
     }
@@ -64,11 +64,11 @@ public class SetLocalization : MonoBehaviour {
     /// Cycles through the files from the one in use, wrapping to 0 after the last.
     /// </summary>
     private string ReturnLocalization () {
-        if (++i >= localizationList.Count)
+        if (++languageIndex >= localizationList.Count)
         {
-            return localizationList[i = 0].localizationFile.name;
+            return localizationList[languageIndex = 0].localizationFile.name;
         }
-        return localizationList[i].localizationFile.name;
+        return localizationList[languageIndex].localizationFile.name;
     }
 
     private string ReturnLocalization (int index) {

@@ -28,12 +28,12 @@ public class UIViewport : MonoBehaviour
 	{
 		if (topLeft != null && bottomRight != null)
 		{
-			Vector3 temp = sourceCamera.WorldToScreenPoint(topLeft.position);
-			Vector3 bnds = sourceCamera.WorldToScreenPoint(bottomRight.position);
+			Vector3 topLeftPoint = sourceCamera.WorldToScreenPoint(topLeft.position);
+			Vector3 bottomRightPoint = sourceCamera.WorldToScreenPoint(bottomRight.position);
 
 			// Screen y grows upward, so bottomRight gives y and height. On a 400x1000 screen,
 			// (100,500) and (300,200) give (0.25, 0.2, 0.5, 0.3).
-			Rect rect = new Rect(temp.x / Screen.width, bnds.y / Screen.height, (bnds.x - temp.x) / Screen.width, (temp.y - bnds.y) / Screen.height);
+			Rect rect = new Rect(topLeftPoint.x / Screen.width, bottomRightPoint.y / Screen.height, (bottomRightPoint.x - topLeftPoint.x) / Screen.width, (topLeftPoint.y - bottomRightPoint.y) / Screen.height);
 
 			// Scaled so a full-height viewport uses fullSize.
 			float size = fullSize * rect.height;
