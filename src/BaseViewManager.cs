@@ -204,17 +204,15 @@ public class BaseViewManager : MonoBehaviour
     // Callback for tween Finished for Show action (not UITween)
     void _OnShowViewFinished(GameObject viewObject)
     {
-        GameObject go = viewObject;
-
-        TweenAlpha tween = go.GetComponent<TweenAlpha>();
+        TweenAlpha tween = viewObject.GetComponent<TweenAlpha>();
         if (tween != null)
         {
             tween.value = 1;
         }
 
         // The root must also have a UIPanel to refresh.
-        go.SetActive(true);
-        UIPanel panel = go.GetComponent<UIPanel>();
+        viewObject.SetActive(true);
+        UIPanel panel = viewObject.GetComponent<UIPanel>();
         panel.Refresh();
         // Clearing this flag is what lets the next ShowView through.
         IsViewChanging = false;

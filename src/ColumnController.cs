@@ -12,7 +12,7 @@ public class ColumnController : MonoBehaviour
 {
 	public GameObject FirstPart, SecondPart;
 
-	private TweenPosition firstTween, secondTween, tweenPositin;
+	private TweenPosition firstTween, secondTween;
 
 	private float duration;
 
@@ -114,17 +114,16 @@ public class ColumnController : MonoBehaviour
 	//Moves column with special parameters
 	void StartTween (TweenPosition target)
 	{
-		tweenPositin = target;
-		tweenPositin.enabled = false;
-		tweenPositin.from = startPos;
-		tweenPositin.to = endPos;
-		tweenPositin.duration = duration;
-		tweenPositin.ResetToBeginning ();
-		tweenPositin.enabled = true;
-		tweenPositin.ignoreTimeScale = false;
+		target.enabled = false;
+		target.from = startPos;
+		target.to = endPos;
+		target.duration = duration;
+		target.ResetToBeginning ();
+		target.enabled = true;
+		target.ignoreTimeScale = false;
 		// Registered on every restart, so callbacks may pile up; ResetTween relies on
 		// UITweener.current to know which part finished.
-		tweenPositin.AddOnFinished (ResetTween);
+		target.AddOnFinished (ResetTween);
 	}
 
 	//Update column after end of the tweenPosition

@@ -40,7 +40,7 @@ public class Credits : MonoBehaviour {
 		// by the version.
 		if (text.Contains ("###VERSION###")) 
 		{
-			return text.Replace("###VERSION###", Version.BundleVersion.ToString());
+			return text.Replace("###VERSION###", Version.BundleVersion);
 		}
 		
 		return text;

@@ -71,11 +71,9 @@ public class ShopView : BaseView
 
         foreach (Product product in ShopManager.Instance.GetExternalProducts())
         {
-            Product p = product;
-
             // A product is listed only when its sku is not in notToStoreProducts and its qty is
             // not 1.
-            if (string.IsNullOrEmpty(ShopManager.Instance.notToStoreProducts.Find(delegate(string sku) { return sku == p.sku; })) 
+            if (string.IsNullOrEmpty(ShopManager.Instance.notToStoreProducts.Find(delegate(string sku) { return sku == product.sku; })) 
                 && product.qty != 1)
             {
                 GameObject storeItemTemp = Instantiate(storeItem) as GameObject;

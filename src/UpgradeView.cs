@@ -105,7 +105,7 @@ public class UpgradeView : BaseView
 		{
 			foreach(KeyValuePair<string, BetterList<Product>> item in tab.Value)
 			{
-				GameObject obj = (GameObject) Instantiate(upgradeItem) as GameObject;
+				GameObject obj = Instantiate(upgradeItem) as GameObject;
 				obj.transform.parent = table.transform;
 				obj.transform.localScale = Vector3.one;
 				// The name sorts the table: section number, then row number from 2, then type,
