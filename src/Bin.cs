@@ -14,7 +14,7 @@ public class Bin : BaseItem
 	public GameObject traceLigth;
 	public ComboStaff comboStaff;
 
-	const int unlimitedPlusCapacity = 99;
+	public const int unlimitedPlusCapacity = 99;
 	static readonly Collider2D[] overlaps = new Collider2D[64];
 
 	BoxCollider2D box;

@@ -117,16 +117,13 @@ public class RateUsAlertManager : MonoBehaviour {
 	
 	private DateTime TimeFromUnixTimestamp(int unixTimestamp)
 	{
-		DateTime startDate = new DateTime (1970,1,1);
-		long auxT = unixTimestamp * 10000000L;
-		DateTime updateTime = new DateTime (startDate.Ticks + auxT);
-		return updateTime;
+		return new DateTime (TimeUtils.epochTime.Ticks + unixTimestamp * TimeSpan.TicksPerSecond);
 	}
 	
 	private long UnixTimestampFromDateTime(DateTime date)
 	{
-		long unixTimestamp = date.Ticks - new DateTime(1970, 1, 1).Ticks;
-		unixTimestamp /= 10000000;
+		long unixTimestamp = date.Ticks - TimeUtils.epochTime.Ticks;
+		unixTimestamp /= TimeSpan.TicksPerSecond;
 		return unixTimestamp;
 	}
 }

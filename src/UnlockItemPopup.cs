@@ -116,7 +116,7 @@ public class UnlockItemPopup : Popup
         plusCapacityLabel.gameObject.SetActive(true);
         // A plus capacity of 99 or more counts as unlimited: the "8" rotated 90 degrees is drawn
         // as an infinity sign.
-        if (plusBinCapacity >= 99)
+        if (plusBinCapacity >= Bin.unlimitedPlusCapacity)
         {
             scoreItem.text = Localization.Get("lbUnlim");
             plusCapacityLabel.transform.rotation = Quaternion.Euler(0, 0, 90);
