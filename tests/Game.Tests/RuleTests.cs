@@ -1,4 +1,4 @@
-// The rules of the project's own classes that the jobs rest on, one group per class.
+// The rules of the project's own classes that the game rests on, one group per class.
 using System;
 using System.Collections;
 using System.Collections.Generic;
